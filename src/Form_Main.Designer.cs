@@ -38,6 +38,15 @@ namespace VeldeNex
             this.textBox_File = new System.Windows.Forms.TextBox();
             this.button_Browse = new System.Windows.Forms.Button();
             this.textBox_Log = new System.Windows.Forms.TextBox();
+            this.label_Writer = new System.Windows.Forms.Label();
+            this.comboBox_Writer = new System.Windows.Forms.ComboBox();
+            this.button_Connect = new System.Windows.Forms.Button();
+            this.button_Erase = new System.Windows.Forms.Button();
+            this.button_BlankCheck = new System.Windows.Forms.Button();
+            this.button_Program = new System.Windows.Forms.Button();
+            this.button_Read = new System.Windows.Forms.Button();
+            this.button_ReadOut = new System.Windows.Forms.Button();
+            this.button_Exit = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // label_Chip
@@ -121,21 +130,109 @@ namespace VeldeNex
             this.button_Browse.UseVisualStyleBackColor = true;
             this.button_Browse.Click += new System.EventHandler(this.button_Browse_Click);
             // 
+            // label_Writer
+            // 
+            this.label_Writer.AutoSize = true;
+            this.label_Writer.Location = new System.Drawing.Point(12, 105);
+            this.label_Writer.Name = "label_Writer";
+            this.label_Writer.Size = new System.Drawing.Size(53, 12);
+            this.label_Writer.TabIndex = 9;
+            this.label_Writer.Text = "ライター";
+            // 
+            // comboBox_Writer
+            // 
+            this.comboBox_Writer.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+            this.comboBox_Writer.FormattingEnabled = true;
+            this.comboBox_Writer.Location = new System.Drawing.Point(100, 102);
+            this.comboBox_Writer.Name = "comboBox_Writer";
+            this.comboBox_Writer.Size = new System.Drawing.Size(300, 20);
+            this.comboBox_Writer.TabIndex = 10;
+            // 
+            // button_Connect
+            // 
+            this.button_Connect.Location = new System.Drawing.Point(12, 132);
+            this.button_Connect.Name = "button_Connect";
+            this.button_Connect.Size = new System.Drawing.Size(80, 23);
+            this.button_Connect.TabIndex = 11;
+            this.button_Connect.Text = "接続";
+            this.button_Connect.UseVisualStyleBackColor = true;
+            this.button_Connect.Click += new System.EventHandler(this.button_Connect_Click);
+            // 
+            // button_Erase
+            // 
+            this.button_Erase.Location = new System.Drawing.Point(98, 132);
+            this.button_Erase.Name = "button_Erase";
+            this.button_Erase.Size = new System.Drawing.Size(80, 23);
+            this.button_Erase.TabIndex = 12;
+            this.button_Erase.Text = "消去";
+            this.button_Erase.UseVisualStyleBackColor = true;
+            this.button_Erase.Click += new System.EventHandler(this.button_Erase_Click);
+            // 
+            // button_BlankCheck
+            // 
+            this.button_BlankCheck.Location = new System.Drawing.Point(184, 132);
+            this.button_BlankCheck.Name = "button_BlankCheck";
+            this.button_BlankCheck.Size = new System.Drawing.Size(100, 23);
+            this.button_BlankCheck.TabIndex = 13;
+            this.button_BlankCheck.Text = "ブランクチェック";
+            this.button_BlankCheck.UseVisualStyleBackColor = true;
+            this.button_BlankCheck.Click += new System.EventHandler(this.button_BlankCheck_Click);
+            // 
+            // button_Program
+            // 
+            this.button_Program.Location = new System.Drawing.Point(290, 132);
+            this.button_Program.Name = "button_Program";
+            this.button_Program.Size = new System.Drawing.Size(80, 23);
+            this.button_Program.TabIndex = 14;
+            this.button_Program.Text = "書き込み";
+            this.button_Program.UseVisualStyleBackColor = true;
+            this.button_Program.Click += new System.EventHandler(this.button_Program_Click);
+            // 
+            // button_Read
+            // 
+            this.button_Read.Location = new System.Drawing.Point(376, 132);
+            this.button_Read.Name = "button_Read";
+            this.button_Read.Size = new System.Drawing.Size(80, 23);
+            this.button_Read.TabIndex = 15;
+            this.button_Read.Text = "読み出し";
+            this.button_Read.UseVisualStyleBackColor = true;
+            this.button_Read.Click += new System.EventHandler(this.button_Read_Click);
+            // 
+            // button_ReadOut
+            // 
+            this.button_ReadOut.Location = new System.Drawing.Point(462, 132);
+            this.button_ReadOut.Name = "button_ReadOut";
+            this.button_ReadOut.Size = new System.Drawing.Size(80, 23);
+            this.button_ReadOut.TabIndex = 16;
+            this.button_ReadOut.Text = "保護設定";
+            this.button_ReadOut.UseVisualStyleBackColor = true;
+            this.button_ReadOut.Click += new System.EventHandler(this.button_ReadOut_Click);
+            // 
+            // button_Exit
+            // 
+            this.button_Exit.Location = new System.Drawing.Point(548, 132);
+            this.button_Exit.Name = "button_Exit";
+            this.button_Exit.Size = new System.Drawing.Size(80, 23);
+            this.button_Exit.TabIndex = 17;
+            this.button_Exit.Text = "終了";
+            this.button_Exit.UseVisualStyleBackColor = true;
+            this.button_Exit.Click += new System.EventHandler(this.button_Exit_Click);
+            // 
             // textBox_Log
             // 
-            this.textBox_Log.Location = new System.Drawing.Point(12, 140);
+            this.textBox_Log.Location = new System.Drawing.Point(12, 165);
             this.textBox_Log.Multiline = true;
             this.textBox_Log.Name = "textBox_Log";
             this.textBox_Log.ReadOnly = true;
             this.textBox_Log.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
             this.textBox_Log.Size = new System.Drawing.Size(608, 320);
-            this.textBox_Log.TabIndex = 9;
+            this.textBox_Log.TabIndex = 19;
             // 
             // Form_Main
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.ClientSize = new System.Drawing.Size(632, 472);
+            this.ClientSize = new System.Drawing.Size(632, 497);
             this.Controls.Add(this.label_Chip);
             this.Controls.Add(this.comboBox_Chip);
             this.Controls.Add(this.label_Baud);
@@ -145,9 +242,19 @@ namespace VeldeNex
             this.Controls.Add(this.label_File);
             this.Controls.Add(this.textBox_File);
             this.Controls.Add(this.button_Browse);
+            this.Controls.Add(this.label_Writer);
+            this.Controls.Add(this.comboBox_Writer);
+            this.Controls.Add(this.button_Connect);
+            this.Controls.Add(this.button_Erase);
+            this.Controls.Add(this.button_BlankCheck);
+            this.Controls.Add(this.button_Program);
+            this.Controls.Add(this.button_Read);
+            this.Controls.Add(this.button_ReadOut);
+            this.Controls.Add(this.button_Exit);
             this.Controls.Add(this.textBox_Log);
             this.Name = "Form_Main";
             this.Text = "VeldeNex";
+            this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Form_Main_FormClosed);
             this.ResumeLayout(false);
             this.PerformLayout();
 
@@ -165,5 +272,14 @@ namespace VeldeNex
         private System.Windows.Forms.TextBox textBox_File;
         private System.Windows.Forms.Button button_Browse;
         private System.Windows.Forms.TextBox textBox_Log;
+        private System.Windows.Forms.Label label_Writer;
+        private System.Windows.Forms.ComboBox comboBox_Writer;
+        private System.Windows.Forms.Button button_Connect;
+        private System.Windows.Forms.Button button_Erase;
+        private System.Windows.Forms.Button button_BlankCheck;
+        private System.Windows.Forms.Button button_Program;
+        private System.Windows.Forms.Button button_Read;
+        private System.Windows.Forms.Button button_ReadOut;
+        private System.Windows.Forms.Button button_Exit;
     }
 }
