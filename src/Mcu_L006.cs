@@ -299,12 +299,7 @@ namespace VeldeNex
         public override List<string> ISP_Scripts_SetReadOutProtection(bool RdProtectEn)
         {
             List<string> retList = new List<string>();
-            // Only enabling protection produces a frame; disabling gives an empty list, so the
-            // caller runs nothing.
-            if (RdProtectEn)
-            {
-                retList.Add(IspFrame_ReadOutProtection_Config(RdProtectEn));
-            }
+            retList.Add(IspFrame_ReadOutProtection_Config(RdProtectEn));
             return retList;
         }
 

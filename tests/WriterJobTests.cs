@@ -139,13 +139,17 @@ public class WriterJobTests
     }
 
     [Fact]
-    public void ReadOutProtection_L005_On()
+    public void ReadOutProtection_L005_OnThenOff_EndsUnprotected()
     {
         using (Form_Main Form = Connect(L005Chip))
         {
-            TestUi.Get<ComboBox>(Form, "comboBox_ReadOut").SelectedItem = "1";
+            ComboBox Levels = TestUi.Get<ComboBox>(Form, "comboBox_ReadOut");
+            Levels.SelectedItem = "1";
             Click(Form, "button_ReadOut");
             Assert.True(new Mcu_L005().ISP_GetReadOutProtection(true));
+            Levels.SelectedItem = "0";
+            Click(Form, "button_ReadOut");
+            Assert.False(new Mcu_L005().ISP_GetReadOutProtection(true));
         }
     }
 
