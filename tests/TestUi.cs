@@ -34,10 +34,11 @@ static class TestUi
         return Get<TextBox>(Form, "textBox_Log").Text;
     }
 
+    public static int BoxesClosed;
+
     /// <summary>
     /// Starts a timer that closes the next message box and counts it in BoxesClosed.
     /// </summary>
-    public static int BoxesClosed;
     public static Timer CloseNextBox()
     {
         Timer Tm = new Timer { Interval = 200 };
