@@ -89,7 +89,7 @@ namespace VeldeNex
             foreach (KeyValuePair<string, string> Info in DC_ProgInfo) Log("  " + Info.Key + " = " + Info.Value);
             return ZoneList;
         }
-    
+
         /// <summary>
         /// Runs the scripts one by one and stops at the first failure.
         /// </summary>
