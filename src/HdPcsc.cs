@@ -47,8 +47,11 @@ namespace VeldeNex
 
         public static void DisConnectPcscReader()
         {
+            if (CurrentCardHandle != 0)
+                DisConnectCard();
             if (pcscContext != 0)
                 SCardReleaseContext(pcscContext);
+            pcscContext = 0;
             CurrentReaderName = "";
         }
 
@@ -59,6 +62,8 @@ namespace VeldeNex
             SCardEstablishContext(0, 0, 0, out pcscContext);
             if (pcscContext != 0)
                 AllReaderNames = SCardListReaders(pcscContext);
+            else
+                AllReaderNames = new string[0];
             return AllReaderNames;
         }
 
@@ -70,6 +75,8 @@ namespace VeldeNex
             SCardEstablishContext(0, 0, 0, out pcscContext);
             if (pcscContext != 0)
                 AllReaderNames = SCardListReaders(pcscContext);
+            else
+                AllReaderNames = new string[0];
             if((AllReaderNames.Length!=0)&& (strReaderName.Length>0))
             {
                 for (int i = 0; i < AllReaderNames.Length; i++)
@@ -137,6 +144,8 @@ namespace VeldeNex
             int SCARD_PROTOCOL_T1 = 0x00000002;  //Use the T1 protocol.
             int PreferProtocol = SCARD_PROTOCOL_T1| SCARD_PROTOCOL_T0;
             int CardMode = 0x00000002;//SCARD_SHARE_SHARED = 0x00000002, /* Share this card with other apps. */
+            if (CurrentCardHandle != 0)
+                DisConnectCard();
             int lRetCode = SCardConnect(pcscContext, strReaderName, CardMode, PreferProtocol, ref CurrentCardHandle, ref pdwActiveProtocol);
             if (lRetCode != 0)
                 return "";

@@ -24,6 +24,7 @@
 #define SCARD_E_INVALID_HANDLE ((int)0x80100003)
 #define SCARD_E_INSUFFICIENT_BUFFER ((int)0x80100008)
 #define SCARD_E_UNKNOWN_READER ((int)0x80100009)
+#define SCARD_E_NO_SERVICE ((int)0x8010001D)
 
 #define FLASH_SIZE 0x80000u
 #define INFO_BASE 0x00100000u
@@ -206,9 +207,11 @@ static int frame48(const uint8_t *in, int n, uint8_t *out)
     return 3;
 }
 
+/* With STANDIN_NO_SERVICE set, the PC/SC service is taken as not running. */
 int SCardEstablishContext(unsigned scope, int reserved1, int reserved2, int *context)
 {
-    *context = 1;
+    *context = getenv("STANDIN_NO_SERVICE") == NULL;
+    if (*context == 0) return SCARD_E_NO_SERVICE;
     return SCARD_S_SUCCESS;
 }
 

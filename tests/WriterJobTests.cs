@@ -73,6 +73,26 @@ public class WriterJobTests
             Assert.StartsWith("チップ名が一致しません。", LastLine(Form));
     }
 
+    [Fact]
+    public void Connect_WithoutThePcscService_FindsNoWriter()
+    {
+        Environment.SetEnvironmentVariable("STANDIN_NO_SERVICE", "1");
+        try
+        {
+            using (Form_Main Form = TestUi.Open(L008Chip))
+            {
+                Assert.Empty(TestUi.Get<ComboBox>(Form, "comboBox_Writer").Items);
+                Click(Form, "button_Connect");
+                Assert.Contains("ライター:   ATR: ", TestUi.Log(Form));
+                Assert.Equal("ライターに接続できませんでした。", LastLine(Form));
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("STANDIN_NO_SERVICE", null);
+        }
+    }
+
     [Theory]
     [InlineData(L008Chip)]
     [InlineData(L005Chip)]
