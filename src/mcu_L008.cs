@@ -323,9 +323,10 @@ namespace VeldeNex
                 {   //执行块级指令
                     //设置基地址
                     //该基地址是针对Flash和Ee是统一的，因为都是16bit的指令范围
-                    string Script = IspFrame_SetBaseAddr(StartAddr & 0xffff0000);
+                    UInt32 BaseAddr = StartAddr & 0xffff0000;
+                    string Script = IspFrame_SetBaseAddr(BaseAddr);
                     // The base is the 64 KB-aligned block of the zone's start; a zone that crosses
-                    // a 64 KB boundary is not rebased partway through.
+                    // a 64 KB boundary is rebased in the write loop below.
                     ScriptList.Add(Script);
                     //Ee段不支持 编程 ,故采用 擦除一次 + 写入数据来达到更新了 Ee的目的
                     if ((StartAddr >= Ee_StartAddr) && (EndAddr <= Ee_EndAddr))
@@ -362,6 +363,11 @@ namespace VeldeNex
                     // Chunks of at most 240 bytes (0xF0), each at a 16-bit offset from the base.
                     while (HexStrData != "")
                     {
+                        if ((StartAddr & 0xffff0000) != BaseAddr)
+                        {
+                            BaseAddr = StartAddr & 0xffff0000;
+                            ScriptList.Add(IspFrame_SetBaseAddr(BaseAddr));
+                        }
                         UInt32 TailCnt = (uint)(HexStrData.Length / 2);
                         //段尾剩余字节n<240时将写入n字节；段尾剩余大于等于240字节时将写入240字节
                         UInt32 WrCnt = 0xf0;

@@ -196,6 +196,12 @@ public class WriterJobTests
                 Mcu.IspFrame_Build("28 0201 AABB"),
                 Mcu.IspFrame_Build("28 0401 CCDDEEFF11") },
             Mcu.ISP_Scripts_ProgramAndVerify(new List<string> { "00000102AABBCCDDEEFF11" }));
+        Assert.Equal(new[] {
+                Mcu.IspFrame_Build("27 00000000"),
+                Mcu.IspFrame_Build("28 FEFF AABB"),
+                Mcu.IspFrame_Build("27 00000100"),
+                Mcu.IspFrame_Build("28 0000 CCDD") },
+            Mcu.ISP_Scripts_ProgramAndVerify(new List<string> { "0000FFFEAABBCCDD" }));
 
         List<string> Reads = Mcu.ISP_Scripts_ReadMemery(0x1000, 0x10090);
         Assert.Equal(Mcu.IspFrame_Build("27 00100000"), Reads[0]);
