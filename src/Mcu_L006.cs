@@ -212,7 +212,7 @@ namespace VeldeNex
             List<string> retList = new List<string>();
             // Reads in 128-byte frames. The last frame may run past StartAddr + RdByteCnt, because
             // each frame reads a full 128 bytes.
-            for (uint i = StartAddr; i < StartAddr + RdByteCnt - 1; i += 128)
+            for (uint i = StartAddr; i < StartAddr + RdByteCnt; i += 128)
             {
                 retList.Add(IspFrame_ReadBytes(i, 128));
             }

@@ -211,6 +211,14 @@ public class WriterJobTests
     }
 
     [Fact]
+    public void L005Scripts_ReadTheLastByteOfAnUnevenCount()
+    {
+        Mcu_L005 Mcu = new Mcu_L005(L005Chip, 16, 2, 0);
+        Assert.Equal(new[] { Mcu.IspFrame_Build(5, 0x100, "", 128), Mcu.IspFrame_Build(5, 0x180, "", 128) },
+            Mcu.ISP_Scripts_ReadMemery(0x100, 129));
+    }
+
+    [Fact]
     public void Pps_SwitchesTheWriterToTheRoundedRate()
     {
         List<string> Scripts = new Mcu_L008(L008Chip, 128, 16, 0).ISP_Scripts_ConnectAndPps(115200);
