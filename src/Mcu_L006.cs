@@ -480,6 +480,7 @@ namespace VeldeNex
             BinaryReader bReader = new BinaryReader(stream1);
             byte[] Ascs = new byte[stream1.Length];
             bReader.Read(Ascs, 0, Ascs.Length);
+            bReader.Close();
             string Strs = HdStr.ByteArrary2HexStr(Ascs, -1);
             Strs = Strs + HdStr.OneHexStr_Sum_1Byte(Strs);
 
@@ -488,7 +489,7 @@ namespace VeldeNex
             List<string> retList = new List<string>();
 
             string HexStrSbyte;
-            HexStrSbyte = "00" + HdStr.HexStr_Antitone(TargetAddr.ToString("X8")) + HdStr.HexStr_Antitone(((uint)(stream1.Length)).ToString("X8"));
+            HexStrSbyte = "00" + HdStr.HexStr_Antitone(TargetAddr.ToString("X8")) + HdStr.HexStr_Antitone(((uint)(Ascs.Length)).ToString("X8"));
             HexStrSbyte = "48  " + HexStrSbyte + HdStr.OneHexStr_Sum_1Byte(HexStrSbyte);
             retList.Add(HexStrSbyte);
 
