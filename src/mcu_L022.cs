@@ -21,7 +21,7 @@ namespace VeldeNex
             Ee_Size = 0; Ee_PageSize = 4;   Ee_PageCount = Ee_Size / Ee_PageSize;   Ee_StartAddr = 0x00000000;
             Ee_EndAddr = 0x00000000;
             //L022半数器件无OTP,有OTP的存取与主Flash无异,有OTP的器件相对较大,故这里放0x100F00
-            Otp_Size = 128; Otp_StartAddr = 0x100F00; Otp_EndAddr = 0x100FFF;
+            Otp_Size = 256; Otp_StartAddr = 0x100F00; Otp_EndAddr = 0x100FFF;
             Hclk = 48; UartPrs = 8;
             UartBauds = "115200,200000,250000,375000,500000,750000,1000000,1500000,3000000";
             //以下11位为了在线更新写器程序而改动
