@@ -28,9 +28,9 @@ namespace VeldeNex
             // Only tabs and spaces are removed here, while the digest methods also remove commas.
             HexStrBytes = HexStrBytes.Replace("\t","").Replace(" ","");
 
-            // At least seven characters are needed, so the text must hold data as well as the
-            // four-character CRC.
-            if (HexStrBytes.Length > 6)
+            // At least six characters are needed, so the text must hold a data byte as well as
+            // the four-character CRC.
+            if (HexStrBytes.Length >= 6)
             {
                 // The last four hex characters are taken as the stored CRC, and the hex text
                 // before them is recalculated.
