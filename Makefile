@@ -13,11 +13,8 @@ STUB = stubs/libwinscard.so
 build:
 	dotnet build $(PROJECT)
 
-# HdPcsc.cs imports the library as Winscard.dll, winscard.dll and WinScard.dll.
 $(STUB): stubs/winscard.c
 	gcc -shared -fPIC -O2 -Wall -o $@ $<
-	ln -sf libwinscard.so stubs/libWinscard.so
-	ln -sf libwinscard.so stubs/libWinScard.so
 
 test: $(STUB)
 	xvfb-run -a dotnet test $(TESTS)

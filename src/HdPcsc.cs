@@ -8,7 +8,7 @@ namespace VeldeNex
 {
     class HdPcsc
     {
-        [DllImport("Winscard.dll")]
+        [DllImport("winscard.dll")]
         static extern int SCardEstablishContext(uint scope, int reserved1, int reserved2, out int pcscContext);
         [DllImport("winscard.dll")]
         static extern int SCardListReaders(int hContext, [In]byte[] mszGroups, [Out]byte[] mszReaders, ref int pcchReaders);
@@ -30,7 +30,7 @@ namespace VeldeNex
         static extern int SCardStatus(int hCard, char[] szReaderName,
             ref int pcchReaderLen, out int pdwState, out int pdwProtocol, byte[] pbAtr,
             ref int pbcAtrLen);
-        [DllImport("WinScard.dll")]
+        [DllImport("winscard.dll")]
         public static extern int SCardGetAttrib(int hContext, uint dwAttrId, [Out] byte[] bytRecvAttr, ref int nRecLen);
 
         private struct SCARD_IO_REQUEST

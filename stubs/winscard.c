@@ -13,8 +13,7 @@
  * It speaks the frames that start with 65 (L008, L011, L015, L022), 49 (L005, L006 once their
  * RAM code runs) and 48 or 47 (the boot loader of L005 and L006).
  *
- * Built by the Makefile as stubs/libwinscard.so, with the links libWinscard.so and
- * libWinScard.so for the other spellings that HdPcsc.cs imports.
+ * Built by the Makefile as stubs/libwinscard.so.
  */
 #include <stdint.h>
 #include <stdlib.h>
