@@ -207,7 +207,7 @@ namespace VeldeNex
         string ReadMemory(uint StartAddr, int ByteCnt)
         {
             StringBuilder Data = new StringBuilder();
-            foreach (string Script in Mcu.ISP_Scripts_ReadMemery(StartAddr, ByteCnt))
+            foreach (string Script in Mcu.ISP_Scripts_ReadMemory(StartAddr, ByteCnt))
             {
                 if (!Mcu.ISP_Script_Exe(Script, out string RetData)) return null;
                 Data.Append(RetData);

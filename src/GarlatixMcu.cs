@@ -80,7 +80,7 @@ namespace VeldeNex
         {
             return new List<string>();
         }
-        public virtual List<string> ISP_Scripts_ReadMemery(uint StartAddr, int ByteCnt)
+        public virtual List<string> ISP_Scripts_ReadMemory(uint StartAddr, int ByteCnt)
         {
             return new List<string>();
         }
@@ -88,7 +88,7 @@ namespace VeldeNex
         {
             return new List<string>();
         }
-        public virtual List<string> ISP_Scripts_ProgramAmdVerify(uint Addr, string HexByteStr)
+        public virtual List<string> ISP_Scripts_ProgramAndVerify(uint Addr, string HexByteStr)
         {
             return new List<string>();
         }

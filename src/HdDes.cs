@@ -11,7 +11,7 @@ namespace VeldeNex
         {
             if (!HdStr.HexStr_CheckValidity(HexKey)) return null;
             if (HexKey.Length != 32 && HexKey.Length != 48) return null;
-            return HdStr.HexStr2ByteArrary(HexKey);
+            return HdStr.HexStr2ByteArray(HexKey);
         }
 
         static byte[] Ecb_Run(SymmetricAlgorithm Alg, byte[] Key, byte[] Data, bool Encrypt)
@@ -30,8 +30,8 @@ namespace VeldeNex
         {
             byte[] Key = Key_Get(HexKey);
             if (Key == null || !HdStr.HexStr_CheckValidity(HexData)) return "";
-            byte[] Data = HdStr.HexStr2ByteArrary(HexData.Substring(0, HexData.Length / 16 * 16));
-            return HdStr.ByteArrary2HexStr(Ecb_Run(TripleDES.Create(), Key, Data, false), -1);
+            byte[] Data = HdStr.HexStr2ByteArray(HexData.Substring(0, HexData.Length / 16 * 16));
+            return HdStr.ByteArray2HexStr(Ecb_Run(TripleDES.Create(), Key, Data, false), -1);
         }
 
         /// <summary>
@@ -44,11 +44,11 @@ namespace VeldeNex
             if (Key == null) return "";
             HexData += "80";
             while (HexData.Length % 16 != 0) HexData += "00";
-            byte[] Data = HdStr.HexStr2ByteArrary(HexData);
+            byte[] Data = HdStr.HexStr2ByteArray(HexData);
             byte[] Key1 = new byte[8];
             System.Array.Copy(Key, Key1, 8);
 
-            byte[] Block = HdStr.HexStr2ByteArrary(HexIV);
+            byte[] Block = HdStr.HexStr2ByteArray(HexIV);
             for (int i = 0; i < Data.Length; i += 8)
             {
                 for (int j = 0; j < 8; j++) Block[j] ^= Data[i + j];
@@ -57,7 +57,7 @@ namespace VeldeNex
                 else
                     Block = Ecb_Run(TripleDES.Create(), Key, Block, true);
             }
-            return HdStr.ByteArrary2HexStr(Block, MacLen);
+            return HdStr.ByteArray2HexStr(Block, MacLen);
         }
     }
 }

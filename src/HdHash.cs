@@ -8,7 +8,7 @@ namespace VeldeNex
         public static String CRC16_Calc(String HexStrBytes)
         {
             UInt16 uiCrc = 0xffff;
-            Byte[] Data = HdStr.HexStr2ByteArrary(HexStrBytes);
+            Byte[] Data = HdStr.HexStr2ByteArray(HexStrBytes);
 
             foreach (Byte item in Data)
             {
@@ -54,18 +54,18 @@ namespace VeldeNex
         {
 
             MD5 md5 = MD5.Create();
-            Byte[] VarByte = HdStr.HexStr2ByteArrary(HexStr_Source.Replace(" ", "").Replace("\t", "").Replace(",", ""));
+            Byte[] VarByte = HdStr.HexStr2ByteArray(HexStr_Source.Replace(" ", "").Replace("\t", "").Replace(",", ""));
             
-            return HdStr.ByteArrary2HexStr(md5.ComputeHash(VarByte), -1);
+            return HdStr.ByteArray2HexStr(md5.ComputeHash(VarByte), -1);
         }
 
         public static String SHA1_Calc(String HexStr_Source)
         {
 
             SHA1 sh = SHA1.Create();
-            Byte[] VarByte = HdStr.HexStr2ByteArrary(HexStr_Source.Replace(" ", "").Replace("\t", "").Replace(",", ""));
+            Byte[] VarByte = HdStr.HexStr2ByteArray(HexStr_Source.Replace(" ", "").Replace("\t", "").Replace(",", ""));
 
-            return HdStr.ByteArrary2HexStr(sh.ComputeHash(VarByte), -1);
+            return HdStr.ByteArray2HexStr(sh.ComputeHash(VarByte), -1);
         }
 
       
@@ -73,9 +73,9 @@ namespace VeldeNex
         public static String SHA256_Calc(String HexStr_Source)
         {
             SHA256 sh = SHA256.Create();
-            Byte[] VarByte = HdStr.HexStr2ByteArrary(HexStr_Source.Replace(" ", "").Replace("\t", "").Replace(",",""));
+            Byte[] VarByte = HdStr.HexStr2ByteArray(HexStr_Source.Replace(" ", "").Replace("\t", "").Replace(",",""));
 
-            return HdStr.ByteArrary2HexStr(sh.ComputeHash(VarByte), -1);
+            return HdStr.ByteArray2HexStr(sh.ComputeHash(VarByte), -1);
 
         }
 
@@ -83,9 +83,9 @@ namespace VeldeNex
         public static String SHA384_Calc(String HexStr_Source)
         {
             SHA384 sh = SHA384.Create();
-            Byte[] VarByte = HdStr.HexStr2ByteArrary(HexStr_Source.Replace(" ", "").Replace("\t", "").Replace(",", ""));
+            Byte[] VarByte = HdStr.HexStr2ByteArray(HexStr_Source.Replace(" ", "").Replace("\t", "").Replace(",", ""));
 
-            return HdStr.ByteArrary2HexStr(sh.ComputeHash(VarByte), -1);
+            return HdStr.ByteArray2HexStr(sh.ComputeHash(VarByte), -1);
 
         }
 
@@ -95,9 +95,9 @@ namespace VeldeNex
         {
 
             SHA512 sh = SHA512.Create();
-            Byte[] VarByte = HdStr.HexStr2ByteArrary(HexStr_Source.Replace(" ", "").Replace("\t", "").Replace(",", ""));
+            Byte[] VarByte = HdStr.HexStr2ByteArray(HexStr_Source.Replace(" ", "").Replace("\t", "").Replace(",", ""));
 
-            return HdStr.ByteArrary2HexStr(sh.ComputeHash(VarByte), -1);
+            return HdStr.ByteArray2HexStr(sh.ComputeHash(VarByte), -1);
         }
 
     }

@@ -334,7 +334,7 @@ namespace VeldeNex
                 return false;
             }
 
-            byte[] BytesInHex = HdStr.HexStr2ByteArrary(strHexLine);
+            byte[] BytesInHex = HdStr.HexStr2ByteArray(strHexLine);
             int LineVerifyData = 0;
             for (int i = 0; i < BytesInHex.Length; i++)
             {
@@ -352,7 +352,7 @@ namespace VeldeNex
 
         private static string LineEdr_Calc(string DataZone)
         {
-            byte[] HexBytes = HdStr.HexStr2ByteArrary(DataZone);
+            byte[] HexBytes = HdStr.HexStr2ByteArray(DataZone);
             int LineVerifyData = 0;
             for (int i = 0; i < HexBytes.Length; i++)
                 LineVerifyData += HexBytes[i];
@@ -366,7 +366,7 @@ namespace VeldeNex
             FileStream fs = new FileStream(FileName.ToString(), FileMode.Open, FileAccess.Read);
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
 
-            string RetAuthCode = HdDes.MAC(HdStr.ByteArrary2HexStr(md5.ComputeHash(fs), -1), ISP_ACK, "0000000000000000", 4);
+            string RetAuthCode = HdDes.MAC(HdStr.ByteArray2HexStr(md5.ComputeHash(fs), -1), ISP_ACK, "0000000000000000", 4);
             fs.Close();
             return RetAuthCode;
         }

@@ -121,7 +121,7 @@ namespace VeldeNex
         {
             int RecvLength = 512;
             byte[] RecvBuffer = new byte[512];
-            byte[] SendBuffer = HdStr.HexStr2ByteArrary(strAPDU);
+            byte[] SendBuffer = HdStr.HexStr2ByteArray(strAPDU);
             SCARD_IO_REQUEST ioSendPci = new SCARD_IO_REQUEST();
             ioSendPci.dwProtocol = pdwActiveProtocol;
             ioSendPci.cbPciLength = 8;
@@ -134,7 +134,7 @@ namespace VeldeNex
             if (lRetCode != 0)
                 return "";
 
-            string retStr = HdStr.ByteArrary2HexStr(RecvBuffer, RecvLength);
+            string retStr = HdStr.ByteArray2HexStr(RecvBuffer, RecvLength);
             return retStr;
         }
 
@@ -156,7 +156,7 @@ namespace VeldeNex
             lRetCode = SCardGetAttrib(CurrentCardHandle, SCARD_ATTR_ATR_STRING, RecvBuffer, ref RecvBufferLen);
             if (lRetCode != 0)
                 return "";
-            return HdStr.ByteArrary2HexStr(RecvBuffer, RecvBufferLen);
+            return HdStr.ByteArray2HexStr(RecvBuffer, RecvBufferLen);
         }
 
         private static void DisConnectCard()

@@ -11,7 +11,7 @@ namespace VeldeNex
     {
         static StreamWriter TxtFile;
 
-        public static byte[] HexStr2ByteArrary(string HexStr)
+        public static byte[] HexStr2ByteArray(string HexStr)
         {
             byte[] Bytes = new byte[HexStr.Length / 2];
             for (int i = 0; i < Bytes.Length; i++)
@@ -22,7 +22,7 @@ namespace VeldeNex
         /// <summary>
         /// Len -1 converts every byte, otherwise the first Len bytes.
         /// </summary>
-        public static string ByteArrary2HexStr(byte[] Bytes, int Len)
+        public static string ByteArray2HexStr(byte[] Bytes, int Len)
         {
             if (Len < 0) Len = Bytes.Length;
             return BitConverter.ToString(Bytes, 0, Len).Replace("-", "");
@@ -72,7 +72,7 @@ namespace VeldeNex
         static int HexStr_Sum(string HexStr)
         {
             int Sum = 0;
-            foreach (byte b in HexStr2ByteArrary(HexStr))
+            foreach (byte b in HexStr2ByteArray(HexStr))
                 Sum += b;
             return Sum;
         }

@@ -33,24 +33,24 @@ namespace VeldeNex
                 int ram = int.Parse(buff[2]);
                 int eewr = int.Parse(buff[3]);
 
-                if (Mcu_L008.CheckBussinessName(mcuName))
+                if (Mcu_L008.CheckBusinessName(mcuName))
                 {
                     Mcu_L008 mcu = new Mcu_L008(mcuName, flash, ram, eewr);
                     GarlatixMcuList.Add(mcu);
                 }
 
-                if (Mcu_L015.CheckBussinessName(mcuName))
+                if (Mcu_L015.CheckBusinessName(mcuName))
                 {
                     Mcu_L015 mcu = new Mcu_L015(mcuName, flash, ram, eewr);
                     GarlatixMcuList.Add(mcu);
                 }
 
-                if (Mcu_L006.CheckBussinessName(mcuName))
+                if (Mcu_L006.CheckBusinessName(mcuName))
                 {
                     Mcu_L006 mcu = new Mcu_L006(mcuName, flash, ram, eewr);
                     GarlatixMcuList.Add(mcu);
                 }
-                if (Mcu_L005.CheckBussinessName(mcuName))
+                if (Mcu_L005.CheckBusinessName(mcuName))
                 {
                     Mcu_L005 mcu = new Mcu_L005(mcuName, flash, ram, eewr);
                     // This one chip serves two modules, so it is listed twice: a second entry for
@@ -70,13 +70,13 @@ namespace VeldeNex
                     GarlatixMcuList.Add(mcu);
                 }
 
-                if (Mcu_L011.CheckBussinessName(mcuName))
+                if (Mcu_L011.CheckBusinessName(mcuName))
                 {
                     Mcu_L011 mcu = new Mcu_L011(mcuName, flash, ram, eewr);
                     GarlatixMcuList.Add(mcu);
                 }
 
-                if (Mcu_L022.CheckBussinessName(mcuName))
+                if (Mcu_L022.CheckBusinessName(mcuName))
                 {
                     Mcu_L022 mcu = new Mcu_L022(mcuName, flash, ram, eewr);
                     GarlatixMcuList.Add(mcu);

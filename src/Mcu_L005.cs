@@ -65,7 +65,7 @@ namespace VeldeNex
         /// Matches on substring, so any full part name containing one of these prefixes, with
         /// package suffix, counts.
         /// </summary>
-        public static bool CheckBussinessName(String BusinessName)
+        public static bool CheckBusinessName(String BusinessName)
         {
             String[] InclName = "HC32L110,HC32F003,HC32F005".Split(',');
             for (int i = 0; i < InclName.Count(); i++)

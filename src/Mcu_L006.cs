@@ -64,7 +64,7 @@ namespace VeldeNex
             };
         }
 
-        public static bool CheckBussinessName(String BusinessName)
+        public static bool CheckBusinessName(String BusinessName)
         {
             String[] InclName = "HC32L130,HC32L136,HC32F030".Split(',');
             for (int i = 0; i < InclName.Count(); i++)
@@ -173,7 +173,7 @@ namespace VeldeNex
             if (ChipName.Contains('-')) ChipName = ChipName.Substring(0, ChipName.IndexOf('-'));
             if (ChipName.Length > DeviceNameCount) ChipName = ChipName.Substring(0, DeviceNameCount); 
 
-            string tmpstr = HdStr.ByteArrary2HexStr(Encoding.ASCII.GetBytes(ChipName), -1);
+            string tmpstr = HdStr.ByteArray2HexStr(Encoding.ASCII.GetBytes(ChipName), -1);
             // The leading "00" lines up with the first byte of the reply data used in the
             // comparison.
             string tmpScr = HdWriter.VerifyBytes_Script(8, "00" + tmpstr);
@@ -207,7 +207,7 @@ namespace VeldeNex
             return new List<string>() { IspFrame_ReadBytes(Addr, RdCnt) };
         }
 
-        public override List<string> ISP_Scripts_ReadMemery(uint StartAddr, int RdByteCnt)
+        public override List<string> ISP_Scripts_ReadMemory(uint StartAddr, int RdByteCnt)
         {
             List<string> retList = new List<string>();
             // Reads in 128-byte frames. The last frame may run past StartAddr + RdByteCnt, because
@@ -276,7 +276,7 @@ namespace VeldeNex
             return tmpList;
         }
 
-        public override List<string> ISP_Scripts_ProgramAmdVerify(uint Addr, string HexByteStr)
+        public override List<string> ISP_Scripts_ProgramAndVerify(uint Addr, string HexByteStr)
         {
             List<string> tmpList = new List<string>();
             HexByteStr = HexByteStr.Replace(" ", "").Replace("\t", "");
@@ -481,7 +481,7 @@ namespace VeldeNex
             byte[] Ascs = new byte[stream1.Length];
             bReader.Read(Ascs, 0, Ascs.Length);
             bReader.Close();
-            string Strs = HdStr.ByteArrary2HexStr(Ascs, -1);
+            string Strs = HdStr.ByteArray2HexStr(Ascs, -1);
             Strs = Strs + HdStr.OneHexStr_Sum_1Byte(Strs);
 
             uint TargetAddr = RamCodeStartAddr;

@@ -63,12 +63,12 @@ namespace VeldeNex
         /// Substring match: any business name that contains one of the masks is accepted, so
         /// suffixed part numbers also match.
         /// </summary>
-        public static bool CheckBussinessName(string BusinessName)
+        public static bool CheckBusinessName(string BusinessName)
         {
-            string[] BussinessNameMask = "HC32F072,HC32L072,HC32L073".Split(',');
-            for (int i = 0; i < BussinessNameMask.Length; i++)
+            string[] BusinessNameMask = "HC32F072,HC32L072,HC32L073".Split(',');
+            for (int i = 0; i < BusinessNameMask.Length; i++)
             {
-                if (BusinessName.Contains(BussinessNameMask[i])) return true;
+                if (BusinessName.Contains(BusinessNameMask[i])) return true;
             }
             return false;
         }
@@ -197,7 +197,7 @@ namespace VeldeNex
             if (ChipName.Contains('-')) ChipName = ChipName.Substring(0, ChipName.IndexOf('-'));
             // Truncated to the on-chip name field length.
             if (ChipName.Length > DeviceNameCount) ChipName = ChipName.Substring(0, DeviceNameCount);
-            string HexStrChipName = HdStr.ByteArrary2HexStr(Encoding.ASCII.GetBytes(ChipName),-1);
+            string HexStrChipName = HdStr.ByteArray2HexStr(Encoding.ASCII.GetBytes(ChipName),-1);
             string Script = HdWriter.VerifyBytes_Script(3, HexStrChipName);
             ScriptList.Add(Script);
             return ScriptList;
@@ -259,7 +259,7 @@ namespace VeldeNex
             };
         }
 
-        public override List<string> ISP_Scripts_ReadMemery(uint StartAddr, int RdByteCnt)
+        public override List<string> ISP_Scripts_ReadMemory(uint StartAddr, int RdByteCnt)
         {
             List<string> ScriptList = new List<string>();
             //开始地址的16进制值，高16bit为基地址，低16bit为基地址偏移，基地址偏移有效值可取 0,512,1024,...,65024。（LQFP44的320KFlash不可偏移到0xfc00）
@@ -383,7 +383,7 @@ namespace VeldeNex
             }//for
             return ScriptList;
         }
-        public override List<string> ISP_Scripts_ProgramAmdVerify(uint Addr, string HexByteStr)
+        public override List<string> ISP_Scripts_ProgramAndVerify(uint Addr, string HexByteStr)
         {
             List<string> ScriptList = new List<string>();
             HexByteStr = HexByteStr.Replace(" ", "").Replace("\t", "");
@@ -509,7 +509,7 @@ namespace VeldeNex
             List<string> ScriptList = this.ISP_Scripts_GetChipName();
             if (this.ISP_ScriptList_Exe(ScriptList))
             {
-                byte[] Data = HdStr.HexStr2ByteArrary(gData);
+                byte[] Data = HdStr.HexStr2ByteArray(gData);
                 bool EndMarkFlag = false;
                 for (int i = 0; i < Data.Length; i++)
                 {

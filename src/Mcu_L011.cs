@@ -49,13 +49,13 @@ namespace VeldeNex
                                              "Writer.RST  \t<---> \tChip.RST (Optional)"
             };
         }
-        public static bool CheckBussinessName(string BusinessName)
+        public static bool CheckBusinessName(string BusinessName)
         {
             // Only one mask; the comma list is kept so that more can be added.
-            string[] BussinessNameMask = "HC32L031".Split(',');
-            for (int i = 0; i < BussinessNameMask.Length; i++)
+            string[] BusinessNameMask = "HC32L031".Split(',');
+            for (int i = 0; i < BusinessNameMask.Length; i++)
             {
-                if (BusinessName.Contains(BussinessNameMask[i])) return true;
+                if (BusinessName.Contains(BusinessNameMask[i])) return true;
             }
             return false;
         }

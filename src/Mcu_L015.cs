@@ -43,13 +43,13 @@ namespace VeldeNex
             };
         }
 
-        public static bool CheckBussinessName(string BusinessName)
+        public static bool CheckBusinessName(string BusinessName)
         {
             // Matched as substrings, like the other families.
-            string[] BussinessNameMask = "HC32F170,HC32F176,HC32F190,HC32F196,HC32L170,HC32L176,HC32L190,HC32L196".Split(',');
-            for (int i = 0; i < BussinessNameMask.Length; i++)
+            string[] BusinessNameMask = "HC32F170,HC32F176,HC32F190,HC32F196,HC32L170,HC32L176,HC32L190,HC32L196".Split(',');
+            for (int i = 0; i < BusinessNameMask.Length; i++)
             {
-                if (BusinessName.Contains(BussinessNameMask[i])) return true;
+                if (BusinessName.Contains(BusinessNameMask[i])) return true;
             }
             return false;
         }

@@ -41,12 +41,12 @@ namespace VeldeNex
 
 
         }
-        public static bool CheckBussinessName(string BusinessName)
+        public static bool CheckBusinessName(string BusinessName)
         {
-            string[] BussinessNameMask = "HC32F002".Split(',');
-            for (int i = 0; i < BussinessNameMask.Length; i++)
+            string[] BusinessNameMask = "HC32F002".Split(',');
+            for (int i = 0; i < BusinessNameMask.Length; i++)
             {
-                if (BusinessName.Contains(BussinessNameMask[i])) return true;
+                if (BusinessName.Contains(BusinessNameMask[i])) return true;
             }
             return false;
         }

@@ -25,7 +25,7 @@ public class WriterJobTests
         string Lead = Chip.StartsWith("HC32L110") ? "00" : "";
         NameInChip = NameInChip ?? Chip.Split('-')[0];
         Environment.SetEnvironmentVariable("STANDIN_CHIP_NAME",
-            Lead + HdStr.ByteArrary2HexStr(Encoding.ASCII.GetBytes(NameInChip), -1) + "00");
+            Lead + HdStr.ByteArray2HexStr(Encoding.ASCII.GetBytes(NameInChip), -1) + "00");
         Form_Main Form = TestUi.Open(Chip);
         Click(Form, "button_Connect");
         return Form;
@@ -120,7 +120,7 @@ public class WriterJobTests
             int Size = Chip == L008Chip ? 128 * 1024 : 16 * 1024;
             byte[] Image = new byte[Size];
             new Random(Size).NextBytes(Image);
-            string Written = HexFile(0, HdStr.ByteArrary2HexStr(Image, -1));
+            string Written = HexFile(0, HdStr.ByteArray2HexStr(Image, -1));
             Click(Form, "button_Erase");
             Program(Form, Written);
             Assert.Equal("書き込みとベリファイが完了しました。", LastLine(Form));
@@ -203,7 +203,7 @@ public class WriterJobTests
                 Mcu.IspFrame_Build("28 0000 CCDD") },
             Mcu.ISP_Scripts_ProgramAndVerify(new List<string> { "0000FFFEAABBCCDD" }));
 
-        List<string> Reads = Mcu.ISP_Scripts_ReadMemery(0x1000, 0x10090);
+        List<string> Reads = Mcu.ISP_Scripts_ReadMemory(0x1000, 0x10090);
         Assert.Equal(Mcu.IspFrame_Build("27 00100000"), Reads[0]);
         Assert.Equal(Mcu.IspFrame_Build("27 00100100"), Reads[513]);
         Assert.Equal(Mcu.IspFrame_Build("29 0000 80"), Reads[514]);
@@ -215,7 +215,7 @@ public class WriterJobTests
     {
         Mcu_L005 Mcu = new Mcu_L005(L005Chip, 16, 2, 0);
         Assert.Equal(new[] { Mcu.IspFrame_Build(5, 0x100, "", 128), Mcu.IspFrame_Build(5, 0x180, "", 128) },
-            Mcu.ISP_Scripts_ReadMemery(0x100, 129));
+            Mcu.ISP_Scripts_ReadMemory(0x100, 129));
     }
 
     [Fact]
