@@ -20,7 +20,7 @@ namespace VeldeNex
             DC_ProgInfo.Add("FlashFile_AuthCode", HexFile_Default_GetAuthCode(HexFileName));
 
             List<string> AddrDataList = new List<string>();
-            string[] HexLines = File.ReadAllLines(HexFileName.ToString());
+            string[] HexLines = File.ReadAllLines(HexFileName);
             {
                 uint AddrZoneHigh = 0;
                 uint AddrZoneLow = 0;
@@ -281,7 +281,7 @@ namespace VeldeNex
 
             HexFile_ErrorMsg = "";
             List<string> ReturnStrList = new List<string>();
-            HexLines = File.ReadAllLines(EeOtpFileName.ToString());
+            HexLines = File.ReadAllLines(EeOtpFileName);
             foreach (string TmpLine in HexLines)
             {
                 string TmpZone = TmpLine;
@@ -384,7 +384,7 @@ namespace VeldeNex
                 if(AddrZoneHigh!= lastAddrHigh)
                 {
                     lastAddrHigh =AddrZoneHigh;
-                    TmpHexStr = "0200000" + "4" + AddrZoneHigh.ToString("X4");
+                    TmpHexStr = "02000004" + AddrZoneHigh.ToString("X4");
                     string LineEdr = LineEdr_Calc(TmpHexStr);
                     HdStr.TxtFile_WriteLine(":" + TmpHexStr + LineEdr);
                 }

@@ -193,7 +193,7 @@ namespace VeldeNex
             }
             string[] AllReaderNames = new string[TmpList.Count];
             for (int i = 0; i < TmpList.Count; i++)
-                AllReaderNames[i] = TmpList[i].ToString();
+                AllReaderNames[i] = TmpList[i];
             return AllReaderNames;
         }
     }

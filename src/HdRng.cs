@@ -24,7 +24,7 @@ namespace VeldeNex
         /// <summary>
         /// 产生一个整数int
         /// </summary>
-        public static int GenRandomInt(int MaxValue = 2147483647)
+        public static int GenRandomInt(int MaxValue = int.MaxValue)
         {
             if (ran == null)
                 ran = new Random();

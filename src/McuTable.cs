@@ -15,7 +15,7 @@ namespace VeldeNex
         public static List<GarlatixMcu> Analysis()
         {
             List<GarlatixMcu> GarlatixMcuList = new List<GarlatixMcu>();
-            string csvFile = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name.ToString();
+            string csvFile = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
             Stream stream1;
             // The resource name is the assembly name plus ".McuTable.csv", so renaming the
             // assembly or the file breaks the lookup.

@@ -134,7 +134,7 @@ namespace VeldeNex
         string IspFrame_WriteBytes(uint Addr, string HexStrData) { return IspFrame_Build(4, Addr, HexStrData, 0); }
         string IspFrame_VerifyBytes(uint Addr, int ByteCnt)
         {
-            return IspFrame_Build(6, Addr, HdStr.HexStr_Antitone((ByteCnt).ToString("X8")), 0);
+            return IspFrame_Build(6, Addr, HdStr.HexStr_Antitone(ByteCnt.ToString("X8")), 0);
         }
         string IspFrame_CmpLastRecvDatas(string ObjStr)
         {
@@ -408,7 +408,7 @@ namespace VeldeNex
         public override bool ISP_Flash_ChipErase()
         {
             List<string> ScriptList;
-            ScriptList = ISP_Scripts_Flash_ChipErase(); ;
+            ScriptList = ISP_Scripts_Flash_ChipErase();
             return ISP_ScriptList_Exe(ScriptList);
         }
 
@@ -473,7 +473,7 @@ namespace VeldeNex
         /// </summary>
         public List<string> PreISP_Scripts_DownLoad(string RamCodeName)
         {
-            string csvFile = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name.ToString();
+            string csvFile = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
             Stream stream1;
             stream1 = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(csvFile + "." + RamCodeName);
 
@@ -489,7 +489,7 @@ namespace VeldeNex
             List<string> retList = new List<string>();
 
             string HexStrSbyte;
-            HexStrSbyte = "00" + HdStr.HexStr_Antitone(TargetAddr.ToString("X8")) + HdStr.HexStr_Antitone(((uint)(Ascs.Length)).ToString("X8"));
+            HexStrSbyte = "00" + HdStr.HexStr_Antitone(TargetAddr.ToString("X8")) + HdStr.HexStr_Antitone(Ascs.Length.ToString("X8"));
             HexStrSbyte = "48  " + HexStrSbyte + HdStr.OneHexStr_Sum_1Byte(HexStrSbyte);
             retList.Add(HexStrSbyte);
 
@@ -573,7 +573,6 @@ namespace VeldeNex
 
             // Only 0x48 frames wait for an acknowledgement; the reply must start with "01".
             if ((Script.Substring(0, 2).ToUpper()) != "48") return true;
-            string strCmd = Script.Substring(2, 2).ToUpper();
             if (gData.Substring(0, 2) == "01") { return true; }
             else
             {

@@ -107,8 +107,7 @@ namespace VeldeNex
         }
         private string IspFrame_PPS(ref int ObjBaud)       //返回Script,和实际设置的波特率ObjBaud
         {
-            int Hclk = int.Parse(this.Hclk.ToString()) * 1000000,
-                UartPrs = int.Parse(this.UartPrs.ToString());
+            int Hclk = this.Hclk * 1000000;
             // Divisor rounded to the nearest integer. For example, 24 MHz / 8 / 115200 = 26.04,
             // giving 26.
             int BC_Obj = (int)(1.0 * Hclk / UartPrs / ObjBaud + 0.5);    //四舍五入
@@ -214,8 +213,6 @@ namespace VeldeNex
         {
             List<string> ScriptList = new List<string>();
             ScriptList.Add(IspFrame_SetBaseAddr(Ee_StartAddr));
-            // Unused copy.
-            int PageNum = Ee_PageCount;             // 禁用warning:  忽略 “x = 变量”的计算结果
             for (ushort PageIdx = 0; PageIdx < Ee_PageCount; PageIdx++)
             {
                 // The offset is relative to Ee_StartAddr, so the whole EEPROM must lie within 64

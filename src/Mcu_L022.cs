@@ -67,8 +67,7 @@ namespace VeldeNex
         }
         private string IspFrame_PPS(ref int ObjBaud)       //返回Script,和实际设置的波特率ObjBaud
         {
-            int Hclk = int.Parse(this.Hclk.ToString()) * 1000000,
-                UartPrs = int.Parse(this.UartPrs.ToString());
+            int Hclk = this.Hclk * 1000000;
             int BC_Obj = (int)(1.0 * Hclk / UartPrs / ObjBaud + 0.5);    //四舍五入
             ObjBaud = (int)(1.0 * Hclk / UartPrs / BC_Obj + 0.5);      //实际波特率
             return this.IspFrame_Build("11" + HexStr_Antitone(BC_Obj.ToString("X4")));
