@@ -350,7 +350,7 @@ namespace VeldeNex
             return true;
         }
 
-        private static string LineEdr_Calc(string DataZone)
+        private static string LineChecksum_Calc(string DataZone)
         {
             byte[] HexBytes = HdStr.HexStr2ByteArray(DataZone);
             int LineVerifyData = 0;
@@ -385,8 +385,8 @@ namespace VeldeNex
                 {
                     lastAddrHigh =AddrZoneHigh;
                     TmpHexStr = "02000004" + AddrZoneHigh.ToString("X4");
-                    string LineEdr = LineEdr_Calc(TmpHexStr);
-                    HdStr.TxtFile_WriteLine(":" + TmpHexStr + LineEdr);
+                    string AddrLineChecksum = LineChecksum_Calc(TmpHexStr);
+                    HdStr.TxtFile_WriteLine(":" + TmpHexStr + AddrLineChecksum);
                 }
                 if (RomValues.Length > 32)
                 {
@@ -401,8 +401,8 @@ namespace VeldeNex
                 uint TmpAddrLow = TmpAddr & 0x0000FFFF;
                 uint TmpDataLen = (uint)(TmpHexZone.Length / 2);
                 TmpHexStr = TmpDataLen.ToString("X2") + TmpAddrLow.ToString("X4") + "00" + TmpHexZone;
-                string LineEdr1 = LineEdr_Calc(TmpHexStr);
-                HdStr.TxtFile_WriteLine(":" + TmpHexStr + LineEdr1);
+                string DataLineChecksum = LineChecksum_Calc(TmpHexStr);
+                HdStr.TxtFile_WriteLine(":" + TmpHexStr + DataLineChecksum);
                 TmpAddr += TmpDataLen;
             }
             HdStr.TxtFile_WriteLine(":04000005000000C136");

@@ -93,7 +93,7 @@ namespace VeldeNex
 
         public static string gData;
         public static string gState;
-        public static string scl(string strAPDU)
+        public static string SendApdu(string strAPDU)
         {
             gData = "";
             gState = "";
@@ -172,11 +172,11 @@ namespace VeldeNex
             int RdrLenInChar = 0;
             if (SCardListReaders(hContext, null, null, ref RdrLenInChar) == 0)
             {
-                byte[] RdrLenData=new byte[RdrLenInChar];
+                byte[] RdrNamesData=new byte[RdrLenInChar];
 
-                if (SCardListReaders(hContext, null, RdrLenData, ref RdrLenInChar) == 0)
+                if (SCardListReaders(hContext, null, RdrNamesData, ref RdrLenInChar) == 0)
                 {
-                    string TmpStr = new System.Text.ASCIIEncoding().GetString(RdrLenData);
+                    string TmpStr = new System.Text.ASCIIEncoding().GetString(RdrNamesData);
                     int p = 0;
                     char multiByteNullTerminatorChr = '\0';
                     int n = RdrLenInChar;

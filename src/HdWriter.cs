@@ -13,7 +13,7 @@ namespace VeldeNex
 
         public static void SendAndRecv(string Script)
         {
-            HdPcsc.scl(Script.Replace(" ", "").Replace("\t", ""));
+            HdPcsc.SendApdu(Script.Replace(" ", "").Replace("\t", ""));
             gData = HdPcsc.gData;
             gState = HdPcsc.gState;
         }

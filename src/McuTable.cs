@@ -15,12 +15,12 @@ namespace VeldeNex
         public static List<GarlatixMcu> Analysis()
         {
             List<GarlatixMcu> GarlatixMcuList = new List<GarlatixMcu>();
-            string csvFile = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
-            Stream stream1;
+            string assemblyName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
+            Stream csvStream;
             // The resource name is the assembly name plus ".McuTable.csv", so renaming the
             // assembly or the file breaks the lookup.
-            stream1 = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(csvFile + ".McuTable.csv");
-            StreamReader McuDb = new StreamReader(stream1);
+            csvStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(assemblyName + ".McuTable.csv");
+            StreamReader McuDb = new StreamReader(csvStream);
             while (!McuDb.EndOfStream)
             {
                 // Each row is upper-cased before matching, so family checks and the exact-name
@@ -83,7 +83,7 @@ namespace VeldeNex
                 }
             }
             McuDb.Close();
-            stream1.Close();
+            csvStream.Close();
             return GarlatixMcuList;
         }
     }

@@ -287,11 +287,11 @@ namespace VeldeNex
             {
                 // Chunks are 480 hex digits, which is 240 bytes, the same limit ProgramAndVerify
                 // uses.
-                int tt = HexByteStr.Length > (120 * 4) ? 120 * 4 : HexByteStr.Length;
-                string tmpStr = IspFrame_WriteBytes(Addr, HexByteStr.Substring(0, tt));
+                int SegLen = HexByteStr.Length > (120 * 4) ? 120 * 4 : HexByteStr.Length;
+                string tmpStr = IspFrame_WriteBytes(Addr, HexByteStr.Substring(0, SegLen));
                 tmpList.Add(tmpStr);
-                Addr += (uint)tt / 2;
-                HexByteStr = HexByteStr.Substring(tt);
+                Addr += (uint)SegLen / 2;
+                HexByteStr = HexByteStr.Substring(SegLen);
             }
             return tmpList;
         }
@@ -473,33 +473,33 @@ namespace VeldeNex
         /// </summary>
         public List<string> PreISP_Scripts_DownLoad(string RamCodeName)
         {
-            string csvFile = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
-            Stream stream1;
-            stream1 = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(csvFile + "." + RamCodeName);
+            string assemblyName = System.Reflection.Assembly.GetExecutingAssembly().GetName().Name;
+            Stream ramCodeStream;
+            ramCodeStream = System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(assemblyName + "." + RamCodeName);
 
-            BinaryReader bReader = new BinaryReader(stream1);
-            byte[] Ascs = new byte[stream1.Length];
-            bReader.Read(Ascs, 0, Ascs.Length);
+            BinaryReader bReader = new BinaryReader(ramCodeStream);
+            byte[] RamCodeBytes = new byte[ramCodeStream.Length];
+            bReader.Read(RamCodeBytes, 0, RamCodeBytes.Length);
             bReader.Close();
-            string Strs = HdStr.ByteArray2HexStr(Ascs, -1);
-            Strs = Strs + HdStr.OneHexStr_Sum_1Byte(Strs);
+            string RamCodeHex = HdStr.ByteArray2HexStr(RamCodeBytes, -1);
+            RamCodeHex = RamCodeHex + HdStr.OneHexStr_Sum_1Byte(RamCodeHex);
 
             uint TargetAddr = RamCodeStartAddr;
 
             List<string> retList = new List<string>();
 
             string HexStrSbyte;
-            HexStrSbyte = "00" + HdStr.HexStr_Antitone(TargetAddr.ToString("X8")) + HdStr.HexStr_Antitone(Ascs.Length.ToString("X8"));
+            HexStrSbyte = "00" + HdStr.HexStr_Antitone(TargetAddr.ToString("X8")) + HdStr.HexStr_Antitone(RamCodeBytes.Length.ToString("X8"));
             HexStrSbyte = "48  " + HexStrSbyte + HdStr.OneHexStr_Sum_1Byte(HexStrSbyte);
             retList.Add(HexStrSbyte);
 
-            while (Strs != "")
+            while (RamCodeHex != "")
             {
-                int OneSbyteDataCnt = Strs.Length >= 200 ? 200 : Strs.Length;
-                string HexStrData = Strs.Substring(0, OneSbyteDataCnt);
-                Strs = Strs.Substring(OneSbyteDataCnt);
+                int OneSbyteDataCnt = RamCodeHex.Length >= 200 ? 200 : RamCodeHex.Length;
+                string HexStrData = RamCodeHex.Substring(0, OneSbyteDataCnt);
+                RamCodeHex = RamCodeHex.Substring(OneSbyteDataCnt);
 
-                if (Strs != "") { retList.Add("47  " + HexStrData); }
+                if (RamCodeHex != "") { retList.Add("47  " + HexStrData); }
                 else { retList.Add("48  " + HexStrData); }
             }
 

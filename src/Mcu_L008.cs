@@ -80,9 +80,9 @@ namespace VeldeNex
         /// </summary>
         public string IspFrame_Build(string Ins)
         {
-            string x = Ins.Replace("\t", "").Replace(" ", "");
-            string y = "65" + (x.Length / 2).ToString("X2") +    x;
-            return y + HdHash.CRC16_Calc(y);
+            string Payload = Ins.Replace("\t", "").Replace(" ", "");
+            string Frame = "65" + (Payload.Length / 2).ToString("X2") + Payload;
+            return Frame + HdHash.CRC16_Calc(Frame);
         }
  
         private string IspFrame_DelayMs(int DlyMs)
@@ -261,7 +261,7 @@ namespace VeldeNex
             List<string> ScriptList = new List<string>();
             //开始地址的16进制值，高16bit为基地址，低16bit为基地址偏移，基地址偏移有效值可取 0,512,1024,...,65024。（LQFP44的320KFlash不可偏移到0xfc00）
             //写计数值=本行的总字节数，Read数据的最大字节数为128
-            int RdSNoDouble = 0;            //最后一次设置的基地址已经读取过的数据总数 = RdSNoDouble/2
+            int RdCntInBase = 0;            //最后一次设置的基地址已经读取过的数据总数
             // The base starts at StartAddr and then moves up in 64 KB steps, so every offset stays
             // below 0x10000.
             uint BaseAddr = StartAddr;      //先用开始地址为基地址，然后设置基地址为之前基地址+64K后，基地址不再加.
@@ -274,10 +274,10 @@ namespace VeldeNex
             for (uint CurAddr = StartAddr; CurAddr <= EndAddr; CurAddr += 128)
             {
                 // Rebase after each 64 KB read so that Offset128 fits in 16 bits.
-                if (RdSNoDouble >= 0x10000)//64K
+                if (RdCntInBase >= 0x10000)//64K
                 {
                     BaseAddr += 0x10000;
-                    RdSNoDouble = 0;
+                    RdCntInBase = 0;
                     ScriptList.Add(IspFrame_SetBaseAddr(BaseAddr));
                 }
 
@@ -288,7 +288,7 @@ namespace VeldeNex
                 if ((CurAddr + 128) > EndAddr) RdCnt = (int)(EndAddr - CurAddr) + 1;
                 ScriptList.Add(IspFrame_ReadBytes((ushort)Offset128, RdCnt));
 
-                RdSNoDouble += RdCnt;
+                RdCntInBase += RdCnt;
 
             } //for
             return ScriptList;
@@ -307,13 +307,13 @@ namespace VeldeNex
                 UInt32 EndAddr = (uint)(StartAddr + HexStrData.Length / 2 - 1);
                
                 //首先考虑不满足写操作条件而应该直接exit的情况
-                bool AddrOutEee = true;
+                bool AddrOutOfRange = true;
                 // The zone must fit entirely inside one of Flash, EEPROM or OTP.
-                if ((StartAddr >= Flash_StartAddr) && (EndAddr <= Flash_EndAddr)) AddrOutEee = false;
-                if((StartAddr>= Ee_StartAddr) && (EndAddr <= Ee_EndAddr)) AddrOutEee = false;
-                if ((StartAddr >= Otp_StartAddr) && (EndAddr <= Otp_EndAddr)) AddrOutEee = false;
+                if ((StartAddr >= Flash_StartAddr) && (EndAddr <= Flash_EndAddr)) AddrOutOfRange = false;
+                if((StartAddr>= Ee_StartAddr) && (EndAddr <= Ee_EndAddr)) AddrOutOfRange = false;
+                if ((StartAddr >= Otp_StartAddr) && (EndAddr <= Otp_EndAddr)) AddrOutOfRange = false;
                 // One bad zone discards the whole list and returns null instead of an empty list.
-                if (AddrOutEee)
+                if (AddrOutOfRange)
                 { return null; }     //地址和Flash、Ee、Otp都不相交时，
                 //地址不满足写入要求，表示程序想要去掉in RAM写器修改Flash等内容，终止写器操作。
 
