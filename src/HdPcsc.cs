@@ -120,7 +120,7 @@ namespace VeldeNex
         private static string Transmit(string strAPDU)
         {
             int RecvLength = 512;
-            byte[] RecvBuffer = new byte[512];
+            byte[] RecvBuffer = new byte[RecvLength];
             byte[] SendBuffer = HdStr.HexStr2ByteArray(strAPDU);
             SCARD_IO_REQUEST ioSendPci = new SCARD_IO_REQUEST();
             ioSendPci.dwProtocol = pdwActiveProtocol;
